@@ -1,0 +1,11 @@
+using UnityEngine;
+using UnityEngine.Rendering;
+
+[RequireComponent(typeof(MeshRenderer))]
+public class MKMeshRenderer2D : MonoBehaviour
+{
+	// Start is called before the first frame update
+	void Start()
+	{
+	}
+}
