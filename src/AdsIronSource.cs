@@ -109,6 +109,7 @@ public class AdsIronSource : AdsProvider
 			IronSourceEvents.onRewardedVideoAdEndedEvent += RewardedVideoAdEndedEvent;
 
 			IronSourceEvents.onRewardedVideoAdRewardedEvent += RewardedVideoAdRewardedEvent;
+			IronSourceEvents.onRewardedVideoAdShowFailedEvent += RewardedVideoAdShowFailedEvent;
 
 
 			//// Add Banner Events

@@ -10,7 +10,7 @@ using UnityEngine;
 public class CameraSnakeFollow : MonoBehaviour
 {
     public Transform Snake;
-    public SnakeEater.BendControllerRadial BendControllerRadial;
+    public SnakeEater.BendControllerRadialHorizontal BendControllerRadial;
     private bool m_IsWork;
     private float m_OldSnakePositionZ;
     private Vector3 m_DeltaPosition;

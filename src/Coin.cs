@@ -49,6 +49,7 @@ public class Coin : MonoBehaviour
                 if (snakeBall.Snake.TypeSnake == Snake.SnakeType.Player)
                 {
                     var GrantCoin = GameConfiguration.Instance.Coin.CoinGrantCount.Value;
+                    MKCoinManager.Instance.AddCoins(GrantCoin);
                     while (GrantCoin > 0)
                     {
                         --GrantCoin;

@@ -28,8 +28,8 @@ public class CurveData
             {
                 PlayerPrefs.SetInt(k_IsWork, value ? 1 : 0);
 
-                SnakeEater.BendControllerRadial bendControllerRadial =
-                    GameObject.FindObjectOfType<SnakeEater.BendControllerRadial>();
+                SnakeEater.BendControllerRadialHorizontal bendControllerRadial =
+                    GameObject.FindObjectOfType<SnakeEater.BendControllerRadialHorizontal>();
 
                 if (bendControllerRadial != null)
                 {

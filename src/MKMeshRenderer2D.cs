@@ -1,5 +1,4 @@
 using UnityEngine;
-using UnityEngine.Rendering;
 
 [RequireComponent(typeof(MeshRenderer))]
 public class MKMeshRenderer2D : MonoBehaviour

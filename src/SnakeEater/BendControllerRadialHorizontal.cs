@@ -71,6 +71,14 @@ namespace SnakeEater
         // Update is called once per frame
         void Update()
         {
+            UpdateAllShaderData();
+        }
+
+        /// <summary>
+        /// Pushes the bend settings into the shader globals; the bend is on only while the curved world is on too.
+        /// </summary>
+        public void UpdateAllShaderData()
+        {
             m_scale.x = m_xScale;
             m_scale.z = m_zScale;
 
@@ -85,7 +93,7 @@ namespace SnakeEater
                 Shader.DisableKeyword("HORIZON_WAVES");
             }
 
-            if (m_bendOn)
+            if (m_bendOn && GameConfiguration.Instance.CurveData.IsWork)
             {
                 Shader.EnableKeyword("BEND_ON");
             }
@@ -103,6 +111,14 @@ namespace SnakeEater
             Shader.SetGlobalVector(m_scaleId, m_scale);
             Shader.SetGlobalFloat(m_flatMarginId, m_flatMargin);
             Shader.SetGlobalFloat(m_horizonWaveFrequencyId, m_horizonWaveFrequency);
+        }
+
+        /// <summary>
+        /// The curve origin the shader gets this frame.
+        /// </summary>
+        public void SetCurvePosition(Vector3 position)
+        {
+            Shader.SetGlobalVector(m_curveOriginId, position);
         }
 
         /// <summary>

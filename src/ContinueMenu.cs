@@ -1,0 +1,6 @@
+using UnityEngine;
+
+public class ContinueMenu : MonoBehaviour
+{
+    public GameObject Root;
+}

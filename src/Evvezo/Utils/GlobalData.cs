@@ -1,0 +1,8 @@
+using UnityEngine;
+
+namespace Evvezo.Utils
+{
+	public class GlobalData : MonoBehaviour
+	{
+	}
+}
