@@ -134,7 +134,7 @@ public class PlaceTableData
                     {
                         l_placeInfoDataMax = l_placeInfoData;
                     }
-                    else if (l_placeInfoData.Snake.transform.position.z > l_placeInfoDataMax.Snake.transform.position.z)
+                    else if (l_placeInfoData.DiePlace == l_placeInfoDataMax.DiePlace && l_placeInfoData.Snake.transform.position.z > l_placeInfoDataMax.Snake.transform.position.z)
                     {
                         l_placeInfoDataMax = l_placeInfoData;
                     }

@@ -43,12 +43,12 @@ public class SpeedParticles : MonoBehaviour
         if (i_Snake.TypeSnake == Snake.SnakeType.Player)
         {
             ParticleSystem.MinMaxCurve l_Curve = this.m_EmissionModule.rateOverTime;
-            l_Curve.constant = this.m_OriginRateOverTime * this.StartSpeedKof;
+            l_Curve.constant = this.m_OriginRateOverTime * this.RateOverTimeKof;
             this.m_EmissionModule.rateOverTime = l_Curve;
 
             l_Curve = this.m_MainModule.startSpeed;
-            l_Curve.constantMin = this.m_StartSpeedMin * this.RateOverTimeKof;
-            l_Curve.constantMax = this.m_StartSpeedMax * this.RateOverTimeKof;
+            l_Curve.constantMin = this.m_StartSpeedMin * this.StartSpeedKof;
+            l_Curve.constantMax = this.m_StartSpeedMax * this.StartSpeedKof;
             this.m_MainModule.startSpeed = l_Curve;
         }
     }

@@ -353,7 +353,6 @@ namespace Evvezo.Utils
 			{
 				onRewardVideoWatched();
 			}
-			UserPropertiesTracker.Instance.AddRewardVideoShowCount();
 			EventVideoAds_Finish(typeReward);
 		}
 
