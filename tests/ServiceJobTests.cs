@@ -251,8 +251,8 @@ public class ServiceJobTests : EngineTest
         Assert.Equal(1f, l_ArrowMesh.uv[1].y);
         Assert.Equal(0.01f, l_Blink.MeshColors[0].transform.localPosition.y, 4);
         Assert.Equal(Color.white, l_Blink.MeshColors[0].MeshRenderer.material.color);
-        frames(30);
-        Assert.Equal(2.31f, l_Arrow.MeshFilter.sharedMesh.uv[1].y, 3);
+        frames(33);
+        Assert.Equal(2.34f, l_Arrow.MeshFilter.sharedMesh.uv[1].y, 3);
         Assert.Equal(new Color(0f, 0f, 0f), l_Blink.MeshColors[0].MeshRenderer.material.color);
         Assert.Equal(Color.white, l_Blink.MeshColors[1].MeshRenderer.material.color);
         Assert.Equal(0f, l_Blink.MeshColors[0].transform.localPosition.y, 4);
@@ -277,5 +277,50 @@ public class ServiceJobTests : EngineTest
         Assert.False(Shader.IsKeywordEnabled("BEND_ON"));
         GameConfiguration.Instance.CurveData.IsWork = true;
         Assert.True(Shader.IsKeywordEnabled("BEND_ON"));
+    }
+
+    [Fact]
+    public void J04_ASpeedArrowBoostsThePlayerZoomsTheCameraAndSpeedsTheParticles()
+    {
+        MKGameDataManager.Instance.Reset();
+        GameConfiguration.Instance.InitNewGame();
+        GameObject l_Ball = EngineHost.MakePrefab("TestBall", p =>
+        {
+            p.tag = "Snake";
+            p.AddComponent<SphereCollider>().isTrigger = true;
+            MeshColor l_Color = p.AddComponent<MeshColor>();
+            l_Color.MeshRenderer = p.AddComponent<MeshRenderer>();
+            p.AddComponent<SnakeBall>().MeshColor = l_Color;
+        });
+        Camera l_Camera = make<Camera>("Camera", c => { c.tag = "MainCamera"; c.gameObject.AddComponent<CameraShakeZoom>(); });
+        ParticleSystem l_Particles = make<SpeedParticles>("Particles", s =>
+        {
+            s.RateOverTimeKof = 2f;
+            s.StartSpeedKof = 3f;
+            ParticleSystem l_System = s.gameObject.AddComponent<ParticleSystem>();
+            l_System.m_StartSpeed = new ParticleSystem.MinMaxCurve(1f, 2f);
+            l_System.m_RateOverTime = new ParticleSystem.MinMaxCurve(10f);
+        }).GetComponent<ParticleSystem>();
+        PlayerSnake l_Player = make<PlayerSnake>("Player", p => p.BallPrefab = l_Ball);
+        make<SpeedArrow>("Arrow", a =>
+        {
+            a.gameObject.AddComponent<BoxCollider>().isTrigger = true;
+            a.MeshFilter = a.gameObject.AddComponent<MeshFilter>();
+            a.MeshFilter.sharedMesh = new Mesh();
+        }, new Vector3(0f, 0f, 3f));
+        frames(1);
+        MKGameDataManager.Instance.SetGameStart();
+        frames(30);
+        Assert.Equal(20f, l_Particles.emission.rateOverTime.constant);
+        Assert.Equal(3f, l_Particles.main.startSpeed.constantMin);
+        Assert.Equal(1.6f, PlayerSnake.PlayerVelocityKof, 3);
+        frames(30);
+        Assert.Equal(72f, l_Camera.fieldOfView, 2);
+        frames(90);
+        Assert.Equal(10f, l_Particles.emission.rateOverTime.constant);
+        Assert.Equal(1f, PlayerSnake.PlayerVelocityKof, 3);
+        Assert.Equal(60f, l_Camera.fieldOfView, 2);
+        Assert.Equal(4, l_Player.BallCount);
+        MKGameDataManager.Instance.Reset();
     }
 }
