@@ -279,12 +279,11 @@ public class ServiceJobTests : EngineTest
         Assert.True(Shader.IsKeywordEnabled("BEND_ON"));
     }
 
-    [Fact]
-    public void J04_ASpeedArrowBoostsThePlayerZoomsTheCameraAndSpeedsTheParticles()
+    private static GameObject ballPrefab()
     {
         MKGameDataManager.Instance.Reset();
         GameConfiguration.Instance.InitNewGame();
-        GameObject l_Ball = EngineHost.MakePrefab("TestBall", p =>
+        return EngineHost.MakePrefab("TestBall", p =>
         {
             p.tag = "Snake";
             p.AddComponent<SphereCollider>().isTrigger = true;
@@ -292,6 +291,12 @@ public class ServiceJobTests : EngineTest
             l_Color.MeshRenderer = p.AddComponent<MeshRenderer>();
             p.AddComponent<SnakeBall>().MeshColor = l_Color;
         });
+    }
+
+    [Fact]
+    public void J04_ASpeedArrowBoostsThePlayerZoomsTheCameraAndSpeedsTheParticles()
+    {
+        GameObject l_Ball = ballPrefab();
         Camera l_Camera = make<Camera>("Camera", c => { c.tag = "MainCamera"; c.gameObject.AddComponent<CameraShakeZoom>(); });
         ParticleSystem l_Particles = make<SpeedParticles>("Particles", s =>
         {
@@ -322,5 +327,50 @@ public class ServiceJobTests : EngineTest
         Assert.Equal(60f, l_Camera.fieldOfView, 2);
         Assert.Equal(4, l_Player.BallCount);
         MKGameDataManager.Instance.Reset();
+    }
+
+    [Fact]
+    public void BricksOfAnotherColourAndOtherSnakesCostABallAndTheLastOneEndsTheGame()
+    {
+        GameObject l_Ball = ballPrefab();
+        List<string> l_Events = new List<string>();
+        Snake.SnakeDamageSnakeListener l_Damage = (w, l) => l_Events.Add(w.TypeSnake + " eats " + l.TypeSnake);
+        SnakeBall.SnakeBallHitListener l_Hit = (b, c) => l_Events.Add("hit at " + c.transform.position.z);
+        PlayerSnake.PlayerSnakeDieListener l_Die = o => l_Events.Add("died on " + o);
+        Snake.SnakeDamageSnakeListeners += l_Damage;
+        SnakeBall.SnakeBallHitListeners += l_Hit;
+        PlayerSnake.PlayerSnakeDieListeners += l_Die;
+        try
+        {
+            PlayerSnake l_Player = make<PlayerSnake>("Player", p => p.BallPrefab = l_Ball);
+            GameObject l_Parent = new GameObject("EnemyParent");
+            l_Parent.transform.position = new Vector3(0.6f, 0f, 0f);
+            EnemySnake l_Enemy = make<EnemySnake>("Enemy", e => { e.BallPrefab = l_Ball; e.transform.SetParent(l_Parent.transform, false); });
+            EnemyBox[] l_Bricks = new[] { 2f, 4f, 6f, 8f }.Select(z => make<EnemyBox>("Brick", b =>
+            {
+                b.gameObject.AddComponent<BoxCollider>().isTrigger = true;
+                b.MeshColor = b.gameObject.AddComponent<MeshColor>();
+                b.MeshColor.MeshRenderer = b.gameObject.AddComponent<MeshRenderer>();
+            }, new Vector3(0f, 0f, z))).ToArray();
+            MKGameDataManager.Instance.SetGameStart();
+            frames(1);
+            Assert.Equal(new[] { "Player eats Enemy", "Enemy eats Player" }, l_Events.OrderByDescending(e => e.StartsWith("Player")));
+            Assert.Equal(3, l_Player.BallCount);
+            Assert.Equal(3, l_Enemy.BallCount);
+            Engine.DestroyNow(l_Parent);
+            l_Events.Clear();
+            for (int i = 0; i < l_Bricks.Length; i++) set(l_Bricks[i], "m_ColorIndex", i == 0 ? l_Player.ColorIndex : (l_Player.ColorIndex + 1) % 4);
+            frames(75);
+            Assert.Equal(new[] { "hit at 4", "hit at 6", "hit at 8", "died on brick" }, l_Events);
+            Assert.Equal(0, l_Player.BallCount);
+            Assert.True(MKGameDataManager.Instance.IsGameOver());
+        }
+        finally
+        {
+            Snake.SnakeDamageSnakeListeners -= l_Damage;
+            SnakeBall.SnakeBallHitListeners -= l_Hit;
+            PlayerSnake.PlayerSnakeDieListeners -= l_Die;
+            MKGameDataManager.Instance.Reset();
+        }
     }
 }
