@@ -68,13 +68,14 @@ public class LevelRulesTests : EngineTest
     public void MusicTrackFollowsTheLevelAndTheTrackOrder()
     {
         MusicData l_Music = GameConfiguration.Instance.MusicData;
-        Assert.Equal("Track1", levelData(5) != null ? l_Music.GetMusicTrack().Normal : null);
-        Assert.Equal("Track2", levelData(6) != null ? l_Music.GetMusicTrack().Normal : null);
-        Assert.Equal("Track2", levelData(40) != null ? l_Music.GetMusicTrack().Normal : null);
+        System.Func<int, string> l_TrackAt = i => { GameConfiguration.Instance.LevelData.Level = i; return l_Music.GetMusicTrack().Normal; };
+        Assert.Equal("Track1", l_TrackAt(5));
+        Assert.Equal("Track2", l_TrackAt(6));
+        Assert.Equal("Track2", l_TrackAt(40));
         Assert.Same(l_Music.Tracks[0], l_Music.GetMusicTrack("Track1Fast"));
         Assert.Equal(2, l_Music.GetMusicLevel("Track2Fast"));
         Assert.Equal(1, l_Music.GetMusicLevel("Unknown"));
-        levelData(1);
+        l_TrackAt(1);
     }
 }
 

@@ -42,7 +42,6 @@ namespace UnityEngine.Purchasing
     public class ProductCollection
     {
         internal readonly List<Product> m_Products = new List<Product>();
-        public Product[] all { get { return m_Products.ToArray(); } }
         public Product WithID(string id) { return m_Products.Find(p => p.definition.id == id); }
     }
 

@@ -42,7 +42,6 @@ namespace UnityEngine
         public static void SetGlobalVector(int id, Vector4 value) { s_Vectors[id] = value; }
         public static void SetGlobalFloat(int id, float value) { s_Floats[id] = value; }
         public static Vector4 GetGlobalVector(string name) { s_Vectors.TryGetValue(PropertyToID(name), out Vector4 v); return v; }
-        public static float GetGlobalFloat(string name) { s_Floats.TryGetValue(PropertyToID(name), out float f); return f; }
         public static void EnableKeyword(string keyword) { s_Keywords.Add(keyword); }
         public static void DisableKeyword(string keyword) { s_Keywords.Remove(keyword); }
         public static bool IsKeywordEnabled(string keyword) { return s_Keywords.Contains(keyword); }

@@ -100,7 +100,6 @@ namespace UnityEngine
         }
 
         public Transform transform { get { return m_Transform; } }
-        public GameObject gameObject { get { return this; } }
         public bool activeSelf { get { return m_ActiveSelf; } }
         public bool activeInHierarchy { get { return m_ActiveSelf && (m_Transform.parent is null || m_Transform.parent.gameObject.activeInHierarchy); } }
 
