@@ -111,8 +111,9 @@ public class SceneJobTests
     [Fact]
     public void J11_AdsDemoButtonsShowAdsAndCountThem()
     {
-        ExampleRun l_Run = new ExampleRun("load AdsScene;run 2;click AdsManagerDemo.OnClickVideoAds;objects GemText;"
+        ExampleRun l_Run = new ExampleRun("load AdsScene;run 2;click AdsManagerDemo.OnClickHideBanner;click AdsManagerDemo.OnClickVideoAds;objects GemText;"
             + "click AdsManagerDemo.OnClickIntertitialAds;objects GemText;click AdsManagerDemo.OnClickBannerAdsTop;click AdsManagerDemo.OnClickBack;run 0.1;objects UIDemo");
+        Assert.Contains("Error: no active AdsManagerDemo.OnClickHideBanner", l_Run.Output);
         Assert.Equal(new[] { "100", "200" }, System.Text.RegularExpressions.Regex.Matches(l_Run.Output, "GemText.*text \"(\\d+)\"").Select(m => m.Groups[1].Value));
         Assert.True(l_Run.Index("videoads_show") < l_Run.Index("videoads_finish"));
         Assert.True(l_Run.Index("fullads_show") < l_Run.Index("fullads_finish"));
