@@ -114,6 +114,7 @@ public class AdsIronSource : AdsProvider
 
 			//// Add Banner Events
 			IronSourceEvents.onBannerAdLoadedEvent += BannerAdLoadEvent;
+			IronSourceEvents.onBannerAdLoadFailedEvent += BannerAdLoadFailedEvent;
 
 			IronSourceEvents.onBannerAdClickedEvent += BannerAdClickedEvent;
 		}
@@ -147,7 +148,10 @@ public class AdsIronSource : AdsProvider
 	{
 		Debug.LogFormat("IronSource - ShowInterstitial(), isInterstitialReady: {0} showingInterstitial: {1} requestingInterstitial: {2}", IronSource.Agent.isInterstitialReady(), showingInterstitial, requestingInterstitial);
 		if (showingInterstitial || requestingInterstitial)
+		{
+			showingInterstitial = true;
 			return;
+		}
 
 		if (IronSource.Agent.isInterstitialReady())
 		{
@@ -278,7 +282,11 @@ public class AdsIronSource : AdsProvider
 		else
 		{
 			requestingInterstitial = false;
-			showingInterstitial = false;
+			if (showingInterstitial)
+			{
+				showingInterstitial = false;
+				OnInterstitialFailed();
+			}
 		}
 	}
 
@@ -366,6 +374,11 @@ public class AdsIronSource : AdsProvider
 	private void BannerAdLoadEvent()
 	{
 		OnBannerOpen();
+	}
+
+	private void BannerAdLoadFailedEvent(IronSourceError error)
+	{
+		OnBannerFailed();
 	}
 
 	private void BannerAdClickedEvent()

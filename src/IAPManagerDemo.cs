@@ -37,8 +37,8 @@ public class IAPManagerDemo : MonoBehaviour
 
 		// The callback ignores its success flag. GetLocalPriceString returns the "$0.99" fallback
 		// whenever the service is not initialized, so after a failed setup every product that is
-		// present shows "$0.99". If setup had already succeeded earlier, Init returns at once and
-		// this callback never runs, so the labels keep their scene text.
+		// present shows "$0.99". If setup had already succeeded earlier, Init calls this callback at
+		// once with the store prices.
 		IAPService.Instance.Init(ConsumableProductIDs, NonConsumableProductIDs, SubscriptionProductIDs, (bool onComplete) =>
 		{
 			string priceGem500 = string.Empty;
@@ -170,7 +170,7 @@ public class IAPManagerDemo : MonoBehaviour
 
 		if (isSuccess)
 		{
-			gem -= 100;
+			gem += 100;
 			txtGem.text = gem.ToString();
 		}
 		else

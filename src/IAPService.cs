@@ -92,16 +92,24 @@ public class IAPService : SingletonMono<IAPService>
         List<string>listProductIDNonConsumable = null,
         List<string> listSubscriptionId = null, Action<bool> onComplete = null)
     {
-        // Once setup has succeeded, later calls return here without touching IAPUnity or storing
-        // the new callback. After a failed setup isInit stays false, so a new call runs again.
-        if (isInit) return;
+        // Once setup has succeeded, later calls only tell the new callback so, without touching
+        // IAPUnity. After a failed setup isInit stays false, so a new call runs again.
+        if (isInit)
+        {
+            onComplete?.Invoke(true);
+            return;
+        }
 
         IAPUnity.Instance.Init(listProductIDConsumable,listProductIDNonConsumable, listSubscriptionId);
         // OnFinishInit calls this stored callback once IAPUnity reports the setup result.
         onInitProccess = onComplete;
 
+        // Init runs again after a failed setup, so the earlier subscriptions are dropped first.
+        IAPUnity.Instance.onFinishInit -= OnFinishInit;
         IAPUnity.Instance.onFinishInit += OnFinishInit;
+        IAPUnity.Instance.onFinishPurchase -= OnFinishPurchase;
         IAPUnity.Instance.onFinishPurchase += OnFinishPurchase;
+        IAPUnity.Instance.onFinishAppleRestore -= OnFinishAppleRestore;
         IAPUnity.Instance.onFinishAppleRestore += OnFinishAppleRestore;
     }
 	
@@ -166,13 +174,12 @@ public class IAPService : SingletonMono<IAPService>
 
     private void OnFinishPurchase(bool result, string productID, string errorMessage)
     {
-        // The stored purchase callback receives the result first, for success and failure alike.
-        PurchaseSucceededProcess(result, productID);
-        // The success event runs only when something has subscribed. Every other case, including a
-        // success with no subscribers, goes through PurchaseFailureProccess.
-        if (result && EventPurchaseSuccess != null)
+        // A success goes to the stored purchase callback and then to the success event, if anything
+        // has subscribed; a failure goes through PurchaseFailureProccess alone.
+        if (result)
         {
-            EventPurchaseSuccess(productID);
+            PurchaseSucceededProcess(result, productID);
+            EventPurchaseSuccess?.Invoke(productID);
         }
         else
         {

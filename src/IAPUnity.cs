@@ -22,7 +22,10 @@ public class IAPUnity : MonoBehaviour, IStoreListener
 
     private void Awake()
     {
-        Instance = this;
+        if (Instance == null)
+        {
+            Instance = this;
+        }
     }
 
     public void Init(List<string> listProductIDConsumable, List<string> listProductIDNonConsumable, List<string> listSubscriptionId)

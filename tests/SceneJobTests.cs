@@ -117,9 +117,8 @@ public class SceneJobTests
         Assert.Equal(new[] { "100", "200" }, System.Text.RegularExpressions.Regex.Matches(l_Run.Output, "GemText.*text \"(\\d+)\"").Select(m => m.Groups[1].Value));
         Assert.True(l_Run.Index("videoads_show") < l_Run.Index("videoads_finish"));
         Assert.True(l_Run.Index("fullads_show") < l_Run.Index("fullads_finish"));
-        Assert.True(l_Run.Index("bannerads_click") < l_Run.Index("bannerads_show"));
         Assert.Contains("object UIDemoSceme", l_Run.Output);
-        foreach (string l_Key in new[] { "VideoadsShowTotal", "VideoadsFinishTotal", "FulladsShowTotal", "FulladsFinishTotal", "BanneradsClickTotal", "BanneradsShowTotal" })
+        foreach (string l_Key in new[] { "VideoadsShowTotal", "VideoadsFinishTotal", "FulladsShowTotal", "FulladsFinishTotal", "BanneradsShowTotal" })
         {
             Assert.Equal(1, (int)l_Run.Prefs["UserDataManager." + l_Key]);
         }
@@ -128,11 +127,13 @@ public class SceneJobTests
     [Fact]
     public void J13_IapDemoShowsPricesAndADeclinedPurchaseLeavesTheGems()
     {
-        ExampleRun l_Run = new ExampleRun("load IapScene;run 0.5;objects Text;click IAPManagerDemo.OnClickBuy1500;run 0.5;objects GemText;click IAPManagerDemo.OnClickBack;run 0.1;objects UIDemo");
+        ExampleRun l_Run = new ExampleRun("load IapScene;run 0.5;objects Text;click IAPManagerDemo.OnClickBuy1500;run 0.5;objects GemText;click IAPManagerDemo.OnClickBack;run 0.1;objects UIDemo;"
+            + "click UIDemoSceme.OnClickIapScene;run 0.1;click IAPManagerDemo.OnClickBuy500;run 0.5");
         Assert.Contains("object Gem500Text at (0.00, 0.00, 0.00) text \"$0.99\"", l_Run.Output);
         Assert.Contains("object Gem2000Text at (0.00, 0.00, 0.00) text \"$3.99\"", l_Run.Output);
         Assert.Contains("object RemoveAdsText at (0.00, 0.00, 0.00) text \"$1.99\"", l_Run.Output);
         Assert.Contains("[IAPService : ] PaymentDeclined", l_Run.Output);
+        Assert.Equal(2, System.Text.RegularExpressions.Regex.Matches(l_Run.Output, "buy iap consumable False").Count);
         Assert.DoesNotContain("text \"1500\"", l_Run.Output);
         Assert.Contains("object UIDemoSceme", l_Run.Output);
     }

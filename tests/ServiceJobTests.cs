@@ -40,46 +40,72 @@ public class ServiceJobTests : EngineTest
     public void J10_AdHelperShowsIronSourceAdsCountsThemAndHandlesFailures()
     {
         AdHelper l_Helper = adHelper(string.Empty);
-        bool l_Failed = false;
-        string l_Log = capture(() => { l_Helper.ShowRewardVideo(RewardType.Ruby, null, () => l_Failed = true); l_Helper.ShowInterstitial(); });
+        bool l_Failed = false, l_BannerFailed = false;
+        string l_Log = capture(() =>
+        {
+            l_Helper.ShowRewardVideo(RewardType.Ruby, null, () => l_Failed = true);
+            l_Helper.ShowInterstitial();
+            l_Helper.ShowBannerAds(RewardType.Ruby, IronSourceBannerPosition.BOTTOM, null, () => l_BannerFailed = true);
+            l_Helper.HideBannerAds();
+        });
         Assert.Contains("There is no rewarded video provider", l_Log);
         Assert.Contains("There is no interstitial provider", l_Log);
+        Assert.True(l_Failed && l_BannerFailed);
+        l_Failed = false;
         get<List<AdsProvider>>(l_Helper, "rewardVideoProviders").Add(new SilentProvider());
+        get<List<AdsProvider>>(l_Helper, "interstitialProviders").Add(new SilentProvider());
+        int l_InterstitialFailures = 0;
         l_Helper.ShowRewardVideo(RewardType.Ruby, null, () => l_Failed = true);
+        l_Helper.ShowInterstitial(null, () => l_InterstitialFailures++);
         frames(14 * 60);
         Assert.False(l_Failed);
+        l_Helper.ShowInterstitial(null, () => l_InterstitialFailures++);
         frames(61);
         Assert.True(l_Failed && !l_Helper.LoadingRewardVideo);
+        frames(10 * 60);
+        Assert.Equal(0, l_InterstitialFailures);
+        frames(10 * 60);
+        Assert.Equal(1, l_InterstitialFailures);
         Engine.DestroyNow(l_Helper.gameObject);
 
         l_Helper = adHelper("key", AdsIronSource.NAME);
         bool l_Watched = false, l_Closed = false;
+        l_InterstitialFailures = 0;
         l_Log = capture(() =>
         {
             l_Helper.ShowRewardVideo(RewardType.Continue, () => l_Watched = true);
-            l_Helper.ShowInterstitial(() => l_Closed = true);
+            l_Helper.ShowInterstitial(() => l_Closed = true, () => l_InterstitialFailures++);
             l_Helper.ShowBannerAds();
         });
         Assert.True(l_Watched && l_Closed);
-        Assert.Equal(new[] { "videoads_show {reward=Continue}", "videoads_finish {reward=Continue}", "fullads_show", "fullads_finish", "bannerads_click", "bannerads_show" },
+        Assert.Equal(new[] { "videoads_show {reward=Continue}", "videoads_finish {reward=Continue}", "fullads_show", "fullads_finish", "bannerads_show" },
             System.Text.RegularExpressions.Regex.Matches(l_Log, @"\[AnalyticService\] (\w+( \{reward=\w+\})?)").Select(m => m.Groups[1].Value));
         Assert.Equal(1, PlayerPrefs.GetInt("UserPropertiesTracker.reward_video_show_count"));
         Assert.Equal(1, PlayerPrefs.GetInt("UserDataManager.FulladsFinishTotal"));
+        l_Failed = false;
+        // A video that the network fails to show once it has been asked for.
+        l_Helper.ShowRewardVideo(RewardType.Ruby, null, () => l_Failed = true);
+        set(l_Helper, "openingRewardVideo", true);
+        typeof(IronSourceEvents).GetMethod("rewardedVideoShown", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Static).Invoke(null, new object[] { new IronSourceError(520, "show failed") });
+        Assert.True(l_Failed);
+        frames(20 * 60 + 1);
+        Assert.Equal(0, l_InterstitialFailures);
         Engine.DestroyNow(l_Helper.gameObject);
 
         l_Helper = adHelper(string.Empty, AdsIronSource.NAME);
-        bool l_InterstitialFailed = false;
+        l_InterstitialFailures = 0;
         l_Failed = false;
         l_Log = capture(() =>
         {
             l_Helper.ShowRewardVideo(RewardType.Ruby, null, () => l_Failed = true);
-            l_Helper.ShowInterstitial(null, () => l_InterstitialFailed = true);
+            l_Helper.ShowInterstitial(null, () => l_InterstitialFailures++);
         });
         Assert.True(l_Failed);
         Assert.Contains("Opening rewarded video completely failed", l_Log);
         Assert.True(System.Text.RegularExpressions.Regex.Matches(l_Log, "interstitial not loaded").Count >= 3);
+        Assert.Equal(1, l_InterstitialFailures);
         frames(20 * 60 + 1);
-        Assert.True(l_InterstitialFailed);
+        Assert.Equal(1, l_InterstitialFailures);
     }
 
     [Fact]
@@ -96,7 +122,7 @@ public class ServiceJobTests : EngineTest
 
         List<bool> l_Results = new List<bool>();
         l_Log = capture(() => { l_Service.BuyItemWithProductID(l_Product, l_Results.Add); frames(1); });
-        Assert.Equal(new[] { false, false }, l_Results);
+        Assert.Equal(new[] { false }, l_Results);
         Assert.Contains("PaymentDeclined", l_Log);
         Assert.False(l_Service.IsPurachaseWithProductID(l_Product));
         l_Service.RestorePurchased();
@@ -109,13 +135,24 @@ public class ServiceJobTests : EngineTest
         IAPService.EventPurchaseSuccess = null;
         Assert.Equal(new[] { true }, l_Results);
         Assert.Equal(new[] { l_Product }, l_Paid);
+        l_Results.Clear();
+        IAPUnity.Instance.ProcessPurchase(new PurchaseEventArgs(new Product(l_Product, ProductType.Consumable, "$0.99")));
+        Assert.Equal(new[] { true }, l_Results);
 
+        Engine.DestroyNow(l_Service.gameObject);
         IAPService l_Unknown = make<IAPService>("Unknown");
         bool? l_Init = null;
         l_Unknown.Init(new List<string> { "no.such.product" }, null, null, i => l_Init = i);
         frames(1);
         Assert.False(l_Init);
         Assert.Equal("$0.50", l_Unknown.GetLocalPriceString("no.such.product", "$0.50"));
+        l_Unknown.Init(new List<string> { l_Product }, null, null, i => l_Init = i);
+        frames(1);
+        l_Results.Clear();
+        l_Unknown.BuyItemWithProductID(l_Product, l_Results.Add);
+        frames(1);
+        Assert.True(l_Init);
+        Assert.Equal(new[] { false }, l_Results);
     }
 
     [Fact]

@@ -112,7 +112,7 @@ namespace UnityEngine
             }
         }
 
-        private static MethodInfo findMethod(Type type, string method, int argCount)
+        internal static MethodInfo findMethod(Type type, string method, int argCount)
         {
             if (s_Methods.TryGetValue((type, method), out MethodInfo found)) return found;
             for (Type t = type; t != null && t != typeof(MonoBehaviour); t = t.BaseType)

@@ -177,6 +177,7 @@ namespace UnityEngine
         internal object m_Wait;
         internal int m_Frame;
         internal bool m_Done;
+        internal string m_Name;
     }
 
     public class MonoBehaviour : Behaviour
@@ -190,8 +191,15 @@ namespace UnityEngine
 
         public void StopCoroutine(Coroutine routine) { Engine.StopCoroutines(c => c == routine); }
 
-        /// <summary>As in Unity, this stops only coroutines started by name, and none are here.</summary>
-        public void StopCoroutine(string methodName) { }
+        public Coroutine StartCoroutine(string methodName, object value)
+        {
+            Coroutine c = Engine.StartCoroutine(this, (IEnumerator)Engine.findMethod(GetType(), methodName, 1).Invoke(this, new[] { value }));
+            c.m_Name = methodName;
+            return c;
+        }
+
+        /// <summary>As in Unity, this stops only coroutines started by name.</summary>
+        public void StopCoroutine(string methodName) { Engine.StopCoroutines(c => c.m_Owner == this && c.m_Name == methodName); }
 
         public void StopAllCoroutines() { Engine.StopCoroutines(c => c.m_Owner == this); }
     }

@@ -196,14 +196,14 @@ namespace Evvezo.Utils
 				Development.Log("Ads - Player has purchased No Ads, let them be in peace");
 				onIntertitialFailed = failCallback;
 				StopCoroutine("TimeOutIntertitialAds");
-				StartCoroutine(TimeOutIntertitialAds(3f));
+				StartCoroutine("TimeOutIntertitialAds", 3f);
 				return;
 			}
 
 			onIntertitialFailed = failCallback;
 			onIntertitialWatched = successCallback;
 			StopCoroutine("TimeOutIntertitialAds");
-			StartCoroutine(TimeOutIntertitialAds(20f));
+			StartCoroutine("TimeOutIntertitialAds", 20f);
 
 			if (interstitialProviders.Count <= 0)
 			{
@@ -255,6 +255,10 @@ namespace Evvezo.Utils
 			if (rewardVideoProviders.Count <= 0)
 			{
 				Development.Log("Ads - There is no rewarded video provider");
+				if (onRewardVideoFailed != null)
+				{
+					onRewardVideoFailed();
+				}
 				return;
 			}
 
@@ -278,6 +282,7 @@ namespace Evvezo.Utils
 		void OnInterstitialClosed()
 		{
 			Development.Log("Ads - Interstitial closed");
+			StopCoroutine("TimeOutIntertitialAds");
 			interstitialShownTime = Time.realtimeSinceStartup;
 
 			if (iInterstitalProvider < interstitialProviders.Count)
@@ -333,6 +338,7 @@ namespace Evvezo.Utils
 			else
 			{
 				Development.Log("Ads - Opening interstitial completely failed");
+				StopCoroutine("TimeOutIntertitialAds");
 			}
 
 			if (onIntertitialFailed != null)
@@ -420,10 +426,13 @@ namespace Evvezo.Utils
             IronSourceBannerPosition position = IronSourceBannerPosition.BOTTOM,
             Action onWatched = null, Action onFailed = null)
         {
-            EventBannerAds_Click();
-
 			onBannerFailed = onFailed;
 			onBannerWatched = onWatched;
+			if (rewardVideoProviders.Count <= 0)
+			{
+				OnBannerFailed();
+				return;
+			}
 			iRewardVideoProvider = 0;
 			IronSourceBannerSize bannerSize = new IronSourceBannerSize(450, 100);
 			rewardVideoProviders[0].ShowbannerAds(bannerSize, position);
@@ -436,10 +445,13 @@ namespace Evvezo.Utils
 				string placement = "",
 				Action onWatched = null, Action onFailed = null)
 		{
-			EventBannerAds_Click();
-
 			onBannerFailed = onFailed;
 			onBannerWatched = onWatched;
+			if (rewardVideoProviders.Count <= 0)
+			{
+				OnBannerFailed();
+				return;
+			}
 			iRewardVideoProvider = 0;
 			IronSourceBannerSize bannerSize = new IronSourceBannerSize(450, 100);
 			rewardVideoProviders[0].ShowBannerAdsPlacement(bannerSize, position, placement);
@@ -463,7 +475,10 @@ namespace Evvezo.Utils
 
 		public void HideBannerAds()
 		{
-            rewardVideoProviders[0].HideBannerAds();
+			if (rewardVideoProviders.Count > 0)
+			{
+				rewardVideoProviders[0].HideBannerAds();
+			}
 		}
 
 		public void DestroyBannerAds()
