@@ -9,8 +9,8 @@ public class AudioData
 {
     public MKRangeValue Volume;
 
-    public float GetVolume(Vector3 m_Position)
+    public float GetVolume(Vector3 i_Position)
     {
-        return Mathf.Lerp(1f, 0f, (m_Position.z - PlayerSnake.PlayerPosition.z - Volume.Min) / (Volume.Max - Volume.Min));
+        return Mathf.Lerp(1f, 0f, (i_Position.z - PlayerSnake.PlayerPosition.z - Volume.Min) / (Volume.Max - Volume.Min));
     }
 }

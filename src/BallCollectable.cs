@@ -48,7 +48,7 @@ public class BallCollectable : MonoBehaviour
 
             l_Particle_GO.transform.position = this.transform.position;
             ParticleSystem.MainModule l_MainModule = l_Particle.main;
-            l_MainModule.startColor = (ParticleSystem.MinMaxGradient)GameConfiguration.Instance.Color.SnakeColors[this.m_ColorIndex];
+            l_MainModule.startColor = GameConfiguration.Instance.Color.SnakeColors[this.m_ColorIndex];
             l_Particle_GO.SetActive(true);
 
             MKAudioManager.Instance.PlaySound("BallPickup", GameConfiguration.Instance.AudioData.GetVolume(this.transform.position));

@@ -32,7 +32,7 @@ public class EnemySnake : Snake
         this.m_Enemies = new List<EnemyBox>();
 
         this.Name = GameConfiguration.Instance.Names.GetNewName();
-        this.VelocityZ.Kof = GameConfiguration.Instance.LevelData.DifficultData.EnemySnake.VelocityZKof; ;
+        this.VelocityZ.Kof = GameConfiguration.Instance.LevelData.DifficultData.EnemySnake.VelocityZKof;
         this.m_IndexPosNow = GameConfiguration.Instance.Grid.GetIndexX(this.transform.position.x);
 
         StartCoroutine(this.setRandomKofCoroutine());

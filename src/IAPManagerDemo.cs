@@ -66,10 +66,10 @@ public class IAPManagerDemo : MonoBehaviour
 				priceNonConsumable = IAPService.Instance.GetLocalPriceString(NonConsumableProductIDs[0], "$0.99");
 			}
 			
-			txtGem500.text = priceGem500.ToString();
-			txtGem1500.text = priceGem1500.ToString();
-			txtGem2000.text = priceGem2000.ToString();
-			txtRemoveAds.text = priceNonConsumable.ToString();
+			txtGem500.text = priceGem500;
+			txtGem1500.text = priceGem1500;
+			txtGem2000.text = priceGem2000;
+			txtRemoveAds.text = priceNonConsumable;
 		});
 
 		gem = 0;

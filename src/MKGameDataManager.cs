@@ -52,9 +52,7 @@ public class MKGameDataManager
         {
             if (PlayerPrefs.HasKey(k_LastSessionTimeFinish))
             {
-                long temp = Convert.ToInt64(PlayerPrefs.GetString(k_LastSessionTimeFinish));
-                DateTime lastSessionTimeFinish = DateTime.FromBinary(temp);
-                return lastSessionTimeFinish;
+                return DateTime.FromBinary(Convert.ToInt64(PlayerPrefs.GetString(k_LastSessionTimeFinish)));
             }
 
             return DateTime.Now;

@@ -6,17 +6,17 @@ using UnityEngine.SceneManagement;
 
 public class UserDataManager
 {
-    private const string s_PlayerPrefBanneradsClick = "UserDataManager.BanneradsClickTotal";
-    private const string s_PlayerPrefBanneradsShow = "UserDataManager.BanneradsShowTotal";
-    private const string s_PlayerPrefFullAdsClick = "UserDataManager.FulladsClickTotal";
-    private const string s_PlayerPrefFullAdsFinish = "UserDataManager.FulladsFinishTotal";
-    private const string s_PlayerPrefFullAdsShow = "UserDataManager.FulladsShowTotal";
-    private const string s_PlayerPrefVideoAdsClick = "UserDataManager.VideoadsClickTotal";
-    private const string s_PlayerPrefVideoAdsFinish = "UserDataManager.VideoadsFinishTotal";
-    private const string s_PlayerPrefVideoAdsShow = "UserDataManager.VideoadsShowTotal";
-    private const string s_PlayerPrefSession = "UserDataManager.Session";
-    private const string s_PlayerPrefTotalTime = "UserDataManager.TotalTime";
-    private const string s_PlayerPrefPlayTime = "UserDataManager.PlayTime";
+    private const string k_PlayerPrefBanneradsClick = "UserDataManager.BanneradsClickTotal";
+    private const string k_PlayerPrefBanneradsShow = "UserDataManager.BanneradsShowTotal";
+    private const string k_PlayerPrefFullAdsClick = "UserDataManager.FulladsClickTotal";
+    private const string k_PlayerPrefFullAdsFinish = "UserDataManager.FulladsFinishTotal";
+    private const string k_PlayerPrefFullAdsShow = "UserDataManager.FulladsShowTotal";
+    private const string k_PlayerPrefVideoAdsClick = "UserDataManager.VideoadsClickTotal";
+    private const string k_PlayerPrefVideoAdsFinish = "UserDataManager.VideoadsFinishTotal";
+    private const string k_PlayerPrefVideoAdsShow = "UserDataManager.VideoadsShowTotal";
+    private const string k_PlayerPrefSession = "UserDataManager.Session";
+    private const string k_PlayerPrefTotalTime = "UserDataManager.TotalTime";
+    private const string k_PlayerPrefPlayTime = "UserDataManager.PlayTime";
 
     public string AB;
     public int Uid;
@@ -33,9 +33,9 @@ public class UserDataManager
     private static UserDataManager s_Instance;
     protected UserDataManager()
     {
-        PlayerPrefs.SetInt(s_PlayerPrefSession, this.Session + 1);
-        this.m_TotalTime = PlayerPrefs.GetInt(s_PlayerPrefTotalTime, 0);
-        this.m_PlayTime = PlayerPrefs.GetInt(s_PlayerPrefPlayTime, 0);
+        PlayerPrefs.SetInt(k_PlayerPrefSession, this.Session + 1);
+        this.m_TotalTime = PlayerPrefs.GetInt(k_PlayerPrefTotalTime, 0);
+        this.m_PlayTime = PlayerPrefs.GetInt(k_PlayerPrefPlayTime, 0);
         this.m_SessionDuration = 0;
         this.m_PlayTimeFromGameStart = 0;
         this.m_VideoAdsShow = false;
@@ -54,56 +54,56 @@ public class UserDataManager
     {
         get
         {
-            return PlayerPrefs.GetInt(s_PlayerPrefBanneradsClick, 0);
+            return PlayerPrefs.GetInt(k_PlayerPrefBanneradsClick, 0);
         }
     }
     public int BanneradsShowTotal
     {
         get
         {
-            return PlayerPrefs.GetInt(s_PlayerPrefBanneradsShow, 0);
+            return PlayerPrefs.GetInt(k_PlayerPrefBanneradsShow, 0);
         }
     }
     public int FulladsClickTotal
     {
         get
         {
-            return PlayerPrefs.GetInt(s_PlayerPrefFullAdsClick, 0);
+            return PlayerPrefs.GetInt(k_PlayerPrefFullAdsClick, 0);
         }
     }
     public int FulladsFinishTotal
     {
         get
         {
-            return PlayerPrefs.GetInt(s_PlayerPrefFullAdsFinish, 0);
+            return PlayerPrefs.GetInt(k_PlayerPrefFullAdsFinish, 0);
         }
     }
     public int FulladsShowTotal
     {
         get
         {
-            return PlayerPrefs.GetInt(s_PlayerPrefFullAdsShow, 0);
+            return PlayerPrefs.GetInt(k_PlayerPrefFullAdsShow, 0);
         }
     }
     public int VideoadsClickTotal
     {
         get
         {
-            return PlayerPrefs.GetInt(s_PlayerPrefVideoAdsClick, 0);
+            return PlayerPrefs.GetInt(k_PlayerPrefVideoAdsClick, 0);
         }
     }
     public int VideoadsFinishTotal
     {
         get
         {
-            return PlayerPrefs.GetInt(s_PlayerPrefVideoAdsFinish, 0);
+            return PlayerPrefs.GetInt(k_PlayerPrefVideoAdsFinish, 0);
         }
     }
     public int VideoadsShowTotal
     {
         get
         {
-            return PlayerPrefs.GetInt(s_PlayerPrefVideoAdsShow, 0);
+            return PlayerPrefs.GetInt(k_PlayerPrefVideoAdsShow, 0);
         }
     }
     public int Lvl
@@ -117,7 +117,7 @@ public class UserDataManager
     {
         get
         {
-            return PlayerPrefs.GetInt(s_PlayerPrefSession, 0);
+            return PlayerPrefs.GetInt(k_PlayerPrefSession, 0);
         }
     }
     public int SessionDuration 
@@ -207,55 +207,55 @@ public class UserDataManager
         if (this.m_SaveData >= 60)
         {
             this.m_SaveData = 0;
-            PlayerPrefs.SetInt(s_PlayerPrefTotalTime, this.TotalTime);
-            PlayerPrefs.SetInt(s_PlayerPrefPlayTime, this.PlayTime);
+            PlayerPrefs.SetInt(k_PlayerPrefTotalTime, this.TotalTime);
+            PlayerPrefs.SetInt(k_PlayerPrefPlayTime, this.PlayTime);
         }
     }
     public void VideoadsShow(string i_Reward)
     {
         Debug.LogFormat("UserDataManager.VideoadsShow {0}", i_Reward);
         this.m_VideoAdsShow = true;
-        PlayerPrefs.SetInt(s_PlayerPrefVideoAdsShow, this.VideoadsShowTotal + 1);
+        PlayerPrefs.SetInt(k_PlayerPrefVideoAdsShow, this.VideoadsShowTotal + 1);
     }
     public void VideoadsFinish(string i_Reward)
     {
         Debug.LogFormat("UserDataManager.VideoadsFinish {0}", i_Reward);
         this.m_VideoAdsShow = false;
-        PlayerPrefs.SetInt(s_PlayerPrefVideoAdsFinish, this.VideoadsFinishTotal + 1);
+        PlayerPrefs.SetInt(k_PlayerPrefVideoAdsFinish, this.VideoadsFinishTotal + 1);
         GameConfiguration.Instance.AdsSettingsData.UpdateRewardAdsData();
     }
     public void VideoadsClick(string i_Reward)
     {
         Debug.LogFormat("UserDataManager.VideoadsClick {0}", i_Reward);
-        PlayerPrefs.SetInt(s_PlayerPrefVideoAdsClick, this.VideoadsClickTotal + 1);
+        PlayerPrefs.SetInt(k_PlayerPrefVideoAdsClick, this.VideoadsClickTotal + 1);
     }
     public void FulladsShow()
     {
         Debug.LogFormat("UserDataManager.FulladsShow");
         this.m_FullAdsShow = true;
-        PlayerPrefs.SetInt(s_PlayerPrefFullAdsShow, this.FulladsShowTotal + 1);
+        PlayerPrefs.SetInt(k_PlayerPrefFullAdsShow, this.FulladsShowTotal + 1);
     }
     public void FulladsFinish()
     {
         Debug.LogFormat("UserDataManager.FulladsFinish");
         this.m_FullAdsShow = false;
-        PlayerPrefs.SetInt(s_PlayerPrefFullAdsFinish, this.FulladsFinishTotal + 1);
+        PlayerPrefs.SetInt(k_PlayerPrefFullAdsFinish, this.FulladsFinishTotal + 1);
         GameConfiguration.Instance.AdsSettingsData.UpdateInterstitialAdsData();
     }
     public void FulladsClick()
     {
         Debug.LogFormat("UserDataManager.FulladsClick");
-        PlayerPrefs.SetInt(s_PlayerPrefFullAdsClick, this.FulladsClickTotal + 1);
+        PlayerPrefs.SetInt(k_PlayerPrefFullAdsClick, this.FulladsClickTotal + 1);
     }
     public void BanneradsShow()
     {
         Debug.LogFormat("UserDataManager.BanneradsShow");
-        PlayerPrefs.SetInt(s_PlayerPrefBanneradsShow, this.BanneradsShowTotal + 1);
+        PlayerPrefs.SetInt(k_PlayerPrefBanneradsShow, this.BanneradsShowTotal + 1);
     }
     public void BanneradsClick()
     {
         Debug.LogFormat("UserDataManager.BanneradsClick");
-        PlayerPrefs.SetInt(s_PlayerPrefBanneradsClick, this.BanneradsClickTotal + 1);
+        PlayerPrefs.SetInt(k_PlayerPrefBanneradsClick, this.BanneradsClickTotal + 1);
     }
     public void ButtonClick(string i_Name)
     {

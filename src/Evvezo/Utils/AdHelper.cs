@@ -287,7 +287,6 @@ namespace Evvezo.Utils
 
 			if (iInterstitalProvider < interstitialProviders.Count)
 			{
-				var adsProviderName = interstitialProviders[iInterstitalProvider].Name();
 				EventFullAds_Finish();
 			}
 
@@ -351,7 +350,6 @@ namespace Evvezo.Utils
 		{
 			if (!openingRewardVideo) return; 
 			openingRewardVideo = false;
-			var adsProviderName = rewardVideoProviders[iRewardVideoProvider].Name();
 
             skipNextInterstitial = true;
 
@@ -506,7 +504,7 @@ namespace Evvezo.Utils
 
 		public void EventVideoAds_Show(RewardType rewardType)
 		{
-            SingletonMono<AnalyticService>.Instance.LogEvent("videoads_show", new Dictionary<string, object> { 
+            AnalyticService.Instance.LogEvent("videoads_show", new Dictionary<string, object> { 
                 { "reward", ConvertTypeReward(rewardType) },
 				}, ANALYTIC_MODULE.ALL_EXCLUDE_APPSFLYER);
 
@@ -516,7 +514,7 @@ namespace Evvezo.Utils
 
 		public void EventVideoAds_Finish(RewardType rewardType)
 		{
-            SingletonMono<AnalyticService>.Instance.LogEvent("videoads_finish", new Dictionary<string, object> {
+            AnalyticService.Instance.LogEvent("videoads_finish", new Dictionary<string, object> {
                 { "reward", ConvertTypeReward(rewardType) },
             }, ANALYTIC_MODULE.ALL_EXCLUDE_APPSFLYER);
 
@@ -525,7 +523,7 @@ namespace Evvezo.Utils
 		}
 		public void EventVideoAds_Click(RewardType rewardType )
         {
-            SingletonMono<AnalyticService>.Instance.LogEvent("videoads_click", new Dictionary<string, object> {
+            AnalyticService.Instance.LogEvent("videoads_click", new Dictionary<string, object> {
                 { "reward", ConvertTypeReward(rewardType) },
             }, ANALYTIC_MODULE.ALL_EXCLUDE_APPSFLYER);
 
@@ -535,14 +533,14 @@ namespace Evvezo.Utils
 
 		public void EventFullAds_Show()
 		{
-            SingletonMono<AnalyticService>.Instance.LogEvent("fullads_show", null, ANALYTIC_MODULE.ALL_EXCLUDE_APPSFLYER);
+            AnalyticService.Instance.LogEvent("fullads_show", null, ANALYTIC_MODULE.ALL_EXCLUDE_APPSFLYER);
 
             UserDataManager.Instance.FulladsShow();
 			UserPropertiesTracker.Instance.AddInterstitialShowCount();
 		}
 		public void EventFullAds_Finish()
         {
-            SingletonMono<AnalyticService>.Instance.LogEvent("fullads_finish", null, ANALYTIC_MODULE.ALL_EXCLUDE_APPSFLYER);
+            AnalyticService.Instance.LogEvent("fullads_finish", null, ANALYTIC_MODULE.ALL_EXCLUDE_APPSFLYER);
 
             UserDataManager.Instance.FulladsFinish();
 			UserPropertiesTracker.Instance.AddInterstitialFinishCount();
@@ -550,7 +548,7 @@ namespace Evvezo.Utils
 
 		public void EventFullAds_Click()
 		{
-            SingletonMono<AnalyticService>.Instance.LogEvent("fullads_click", null, ANALYTIC_MODULE.ALL_EXCLUDE_APPSFLYER);
+            AnalyticService.Instance.LogEvent("fullads_click", null, ANALYTIC_MODULE.ALL_EXCLUDE_APPSFLYER);
 
             UserDataManager.Instance.FulladsClick();
 			UserPropertiesTracker.Instance.AddInterstitialClickCount();
@@ -558,7 +556,7 @@ namespace Evvezo.Utils
 
 		public void EventBannerAds_Show()
 		{
-            SingletonMono<AnalyticService>.Instance.LogEvent("bannerads_show", null, ANALYTIC_MODULE.ALL_EXCLUDE_APPSFLYER);
+            AnalyticService.Instance.LogEvent("bannerads_show", null, ANALYTIC_MODULE.ALL_EXCLUDE_APPSFLYER);
 
             UserDataManager.Instance.BanneradsShow();
 			UserPropertiesTracker.Instance.AddBannerAdsShowCount();
@@ -566,7 +564,7 @@ namespace Evvezo.Utils
 
 		public void EventBannerAds_Click()
 		{
-            SingletonMono<AnalyticService>.Instance.LogEvent("bannerads_click", null, ANALYTIC_MODULE.ALL_EXCLUDE_APPSFLYER);
+            AnalyticService.Instance.LogEvent("bannerads_click", null, ANALYTIC_MODULE.ALL_EXCLUDE_APPSFLYER);
 
             UserDataManager.Instance.BanneradsClick();
 			UserPropertiesTracker.Instance.AddBannerAdsClickCount();
