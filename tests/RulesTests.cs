@@ -15,7 +15,7 @@ public class LevelRulesTests : EngineTest
     }
 
     [Fact]
-    public void J08_LevelDataPicksTheLevelsDifficultyAndItsVelocity()
+    public void LevelDataPicksTheLevelsDifficultyAndItsVelocity()
     {
         _Game.LevelData l_LevelData = levelData(1);
         Assert.Equal(60f, l_LevelData.DistanceNow);
@@ -177,7 +177,7 @@ public class DataRulesTests : EngineTest
     }
 
     [Fact]
-    public void J17_ScoreAddsSetsResetsAndSavesTheBest()
+    public void ScoreAddsSetsResetsAndSavesTheBest()
     {
         MKScoreManager l_Score = MKScoreManager.Instance;
         List<int> l_Scores = new List<int>(), l_Bests = new List<int>();

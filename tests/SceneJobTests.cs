@@ -7,7 +7,7 @@ public class SceneJobTests
     private const string k_ToFinish = "seed 1;run 3;tap;steer 1;run 0.25;steer 0;";
 
     [Fact]
-    public void J01_SplashLoadsTheGameAdditivelyThenUnloadsItself()
+    public void SplashLoadsTheGameAdditivelyThenUnloadsItself()
     {
         ExampleRun l_Run = new ExampleRun("run 1;objects Splash;objects PlayerSnake;run 4;objects Splash;objects PlayerSnake");
         Assert.Single(l_Run.Positions("SplashImage"));
@@ -16,7 +16,7 @@ public class SceneJobTests
     }
 
     [Fact]
-    public void J02_GameStartsFromTheSavedLevelAndATap()
+    public void GameStartsFromTheSavedLevelAndATap()
     {
         ExampleRun l_Run = new ExampleRun("seed 1;run 3;objects Finish;objects PlayerSnake;tap;run 0.5;objects PlayerSnake", "{\"LevelData.Level\": 5}");
         Assert.Equal(100f, l_Run.Positions("Finish")[0][2]);
@@ -27,7 +27,7 @@ public class SceneJobTests
     }
 
     [Fact]
-    public void J03_RaceStartsTheLevelTheEnemiesRunAndDodgeAndTheCameraFollows()
+    public void RaceStartsTheLevelTheEnemiesRunAndDodgeAndTheCameraFollows()
     {
         ExampleRun l_Run = new ExampleRun(k_ToFinish + "run 4;objects Snake;objects Main Camera");
         float[] l_Player = l_Run.Positions("PlayerSnake")[0];
@@ -41,7 +41,7 @@ public class SceneJobTests
     }
 
     [Fact]
-    public void J04_PickupsGrowTheSnakeCreditCoinsAndTheArrowBoosts()
+    public void PickupsGrowTheSnakeCreditCoinsAndTheArrowBoosts()
     {
         ExampleRun l_Run = new ExampleRun("seed 1;run 3;tap;run 1.7;objects");
         ExampleRun l_Missed = new ExampleRun("seed 1;run 3;tap;steer 1;run 0.25;steer 0;run 1.45;objects PlayerSnake");
@@ -53,7 +53,7 @@ public class SceneJobTests
     }
 
     [Fact]
-    public void J05_TheLastBallLostEndsTheGameWithAnInterstitial()
+    public void TheLastBallLostEndsTheGameWithAnInterstitial()
     {
         ExampleRun l_Run = new ExampleRun("seed 1;run 3;tap;run 4;objects Main Camera;run 1;objects Main Camera",
             i_RemoteConfig: "{\"DelayInSecondsBeforeFirstInterstitialAd\": 0, \"DelayInSecondsBetweenRewardedVideoAndInterstitial\": 0}");
@@ -66,7 +66,7 @@ public class SceneJobTests
     }
 
     [Fact]
-    public void J06_TheFinishSavesTheNextLevelAndPlacesTheNextOne()
+    public void TheFinishSavesTheNextLevelAndPlacesTheNextOne()
     {
         ExampleRun l_Run = new ExampleRun(k_ToFinish + "run 8;objects");
         Assert.Contains("MediatorProject.LogLevelFinished 1 0", l_Run.Output);
@@ -81,7 +81,7 @@ public class SceneJobTests
     }
 
     [Fact]
-    public void J07_RestartPutsEverythingBack()
+    public void RestartPutsEverythingBack()
     {
         ExampleRun l_Run = new ExampleRun("seed 1;run 3;tap;run 5;key R;run 2;objects");
         Assert.Contains("MediatorProject.RestartLevel", l_Run.Output);
@@ -96,7 +96,7 @@ public class SceneJobTests
     }
 
     [Fact]
-    public void J09_RemoteConfigValuesAreAppliedAndSaved()
+    public void RemoteConfigValuesAreAppliedAndSaved()
     {
         ExampleRun l_Run = new ExampleRun("run 4", i_RemoteConfig:
             "{\"IsCurvedWorld\": false, \"DelayInSecondsBetweenInterstitialAds\": 5, \"Track1\": 3, \"test_remote_config\": \"hello\"}");
@@ -109,7 +109,7 @@ public class SceneJobTests
     }
 
     [Fact]
-    public void J11_AdsDemoButtonsShowAdsAndCountThem()
+    public void AdsDemoButtonsShowAdsAndCountThem()
     {
         ExampleRun l_Run = new ExampleRun("load AdsScene;run 2;click AdsManagerDemo.OnClickHideBanner;click AdsManagerDemo.OnClickVideoAds;objects GemText;"
             + "click AdsManagerDemo.OnClickIntertitialAds;objects GemText;click AdsManagerDemo.OnClickBannerAdsTop;click AdsManagerDemo.OnClickBack;run 0.1;objects UIDemo");
@@ -125,7 +125,7 @@ public class SceneJobTests
     }
 
     [Fact]
-    public void J13_IapDemoShowsPricesAndADeclinedPurchaseLeavesTheGems()
+    public void IapDemoShowsPricesAndADeclinedPurchaseLeavesTheGems()
     {
         ExampleRun l_Run = new ExampleRun("load IapScene;run 0.5;objects Text;click IAPManagerDemo.OnClickBuy1500;run 0.5;objects GemText;click IAPManagerDemo.OnClickBack;run 0.1;objects UIDemo;"
             + "click UIDemoSceme.OnClickIapScene;run 0.1;click IAPManagerDemo.OnClickBuy500;run 0.5");
@@ -139,7 +139,7 @@ public class SceneJobTests
     }
 
     [Fact]
-    public void J14_DemoMenuLoadsEachDemoScene()
+    public void DemoMenuLoadsEachDemoScene()
     {
         ExampleRun l_Run = new ExampleRun("load DemoScene;click UIDemoSceme.OnClickAdsScene;run 0.1;objects Demo;load DemoScene;click UIDemoSceme.OnClickIapScene;run 0.1;objects Demo;"
             + "load DemoScene;click UIDemoSceme.OnClickAnalyticScene;run 0.1;objects");

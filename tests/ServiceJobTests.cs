@@ -37,7 +37,7 @@ public class ServiceJobTests : EngineTest
     }
 
     [Fact]
-    public void J10_AdHelperShowsIronSourceAdsCountsThemAndHandlesFailures()
+    public void AdHelperShowsIronSourceAdsCountsThemAndHandlesFailures()
     {
         AdHelper l_Helper = adHelper(string.Empty);
         bool l_Failed = false, l_BannerFailed = false;
@@ -109,7 +109,7 @@ public class ServiceJobTests : EngineTest
     }
 
     [Fact]
-    public void J12_IapServiceInitialisesPricesAndAnswersPurchases()
+    public void IapServiceInitialisesPricesAndAnswersPurchases()
     {
         IAPService l_Service = make<IAPService>("Iap");
         string l_Product = "com.snakerace.gem500";
@@ -156,7 +156,7 @@ public class ServiceJobTests : EngineTest
     }
 
     [Fact]
-    public void J15_PlayerDataIsCountedSavedAndSentToAnalytics()
+    public void PlayerDataIsCountedSavedAndSentToAnalytics()
     {
         ExampleRun l_Run = new ExampleRun("run 3;tap;run 2", "{\"UserDataManager.Session\": 3, \"UserDataManager.TotalTime\": 100}");
         Assert.Equal(4, (int)l_Run.Prefs["UserDataManager.Session"]);
@@ -182,7 +182,7 @@ public class ServiceJobTests : EngineTest
     }
 
     [Fact]
-    public void J16_MediatorRatesLogsAndRateUsNeedsAStoreId()
+    public void MediatorRatesLogsAndRateUsNeedsAStoreId()
     {
         IMediator l_Mediator = Mediator.Instance;
         string l_Log = capture(() => { l_Mediator.RateUs(true); l_Mediator.LogContinueYes(); l_Mediator.LogContinueNo(); l_Mediator.LogLevelStart(4); });
@@ -200,7 +200,7 @@ public class ServiceJobTests : EngineTest
     }
 
     [Fact]
-    public void J18_ObjectPoolHandsOutAndTakesBackAndDistanceDestroyerCleansUp()
+    public void ObjectPoolHandsOutAndTakesBackAndDistanceDestroyerCleansUp()
     {
         GameObject l_Prefab = EngineHost.MakePrefab("Pooled", p => { });
         MKObjectPool l_Pool = make<MKObjectPool>("Pool", p => p.Entries = new List<MKObjectPool.ObjectPoolEntry> { new MKObjectPool.ObjectPoolEntry { Prefab = l_Prefab, Count = 2 } });
@@ -235,7 +235,7 @@ public class ServiceJobTests : EngineTest
     }
 
     [Fact]
-    public void J19_LayoutScopesCloseTheirGroupsAndRestoreTheGuiState()
+    public void LayoutScopesCloseTheirGroupsAndRestoreTheGuiState()
     {
         Vector2 l_Scroll = new Vector2(0f, 40f);
         string l_Log = capture(() =>
@@ -268,7 +268,7 @@ public class ServiceJobTests : EngineTest
     }
 
     [Fact]
-    public void J20_BoundsWidenArrowsScrollTheirUvsAndBlink()
+    public void BoundsWidenArrowsScrollTheirUvsAndBlink()
     {
         SetBounds l_Ground = make<SetBounds>("Ground");
         Mesh l_GroundMesh = new Mesh { bounds = new Bounds(Vector3.zero, new Vector3(2f, 2f, 2f)) };
@@ -296,7 +296,7 @@ public class ServiceJobTests : EngineTest
     }
 
     [Fact]
-    public void J03_ShaderGlobalsFollowTheCameraAndTheBendFollowsTheCurvedWorld()
+    public void ShaderGlobalsFollowTheCameraAndTheBendFollowsTheCurvedWorld()
     {
         GameObject l_Target = new GameObject("Target");
         GameObject l_Camera = new GameObject("Camera") { tag = "MainCamera" };
@@ -331,7 +331,7 @@ public class ServiceJobTests : EngineTest
     }
 
     [Fact]
-    public void J04_ASpeedArrowBoostsThePlayerZoomsTheCameraAndSpeedsTheParticles()
+    public void ASpeedArrowBoostsThePlayerZoomsTheCameraAndSpeedsTheParticles()
     {
         GameObject l_Ball = ballPrefab();
         Camera l_Camera = make<Camera>("Camera", c => { c.tag = "MainCamera"; c.gameObject.AddComponent<CameraShakeZoom>(); });
